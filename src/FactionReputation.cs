@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Reputation with one faction; the amount is unbounded and may go negative.
+/// </summary>
+public class FactionReputation
+{
+    public Factions Faction { get; private set; }
+    public int Amount { get; private set; }
+
+    public FactionReputation(Factions faction, int amount)
+    {
+        Faction = faction;
+        Amount = amount;
+    }
+
+    public void ChangeAmount(int amount)
+    {
+        Amount += amount;
+    }
+}

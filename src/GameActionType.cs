@@ -1,0 +1,10 @@
+public enum GameActionType
+{
+    /// <summary>
+    /// First member, so it is the default value of an unset field.
+    /// </summary>
+    Noone,
+    Moving,
+    EnteringSettlement,
+    LeavingSettlement
+}
