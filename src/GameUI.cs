@@ -86,9 +86,8 @@ public class GameUI : MonoBehaviour
     public void UpdateFamilyView()
     {
         // TryRedrawFamily is a no-op unless this flag is set, so portraits are rebuilt only on
-        // demand and not every frame.
+        // demand and not every frame: by the next RedrawWorldUI, once the world objects are shown.
         redrawFamily = true;
-        TryRedrawFamily();
     }
     /// <summary>
     /// Called every frame from Update in the World state; the loan text is rebuilt from empty each
@@ -110,7 +109,7 @@ public class GameUI : MonoBehaviour
             loansLabel.gameObject.SetActive(true);
             for (int i = 0; i < Player.Loans.Count; i++)
             {
-                if (Player.Loans[i].LoanType == Loan.LoanTypes.Credit)
+                if (Player.Loans[i].LoanType == LoanType.Credit)
                 {
                     loansLabel.text += "Кредит: платить по " + Global.MoneyText(Player.Loans[i].GetCreditExpences()) + " в течение " + Player.Loans[i].TimeDue + " ходов\n";
                 }
@@ -328,7 +327,7 @@ public class GameUI : MonoBehaviour
                         // Turns the hit object's world position into grid cells; the cell is then
                         // resolved to its settlement so pathing always targets the settlement
                         // centre.
-                        Vector3 exactPos = (hit.collider.gameObject.transform.position - Global.WorldPivot / Global.CubeSize);
+                        Vector3 exactPos = (hit.collider.gameObject.transform.position - Global.WorldPivot) / Global.CubeSize;
                         Vector2Int pos = new Vector2Int(Mathf.RoundToInt(exactPos.x), Mathf.RoundToInt(exactPos.z));
                         int id = Global.AddObjectGrid[pos.x, pos.y].SettlementID;
                         Settlement settlementInfo = Global.Settlements.Find(x => x.ID == id);

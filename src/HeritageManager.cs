@@ -136,12 +136,12 @@ public class HeritageManager : MonoBehaviour
     private readonly List<float> percentages = new List<float> { 0.1f, 0.2f, 0.4f, 0.6f, 0.8f, 1, 1.25f, 1.5f, 1.75f, 2 };
 
     /// <summary>
-    /// Returns the share of the fortune as a whole percent. A good MoneyExpenses perk always gives
+    /// Returns the share of the fortune as a whole percent. A good BestInheritor perk always gives
     /// 100.
     /// </summary>
     private int GetHeritagePercentage(Inheritor her)
     {
-        if (her.Perks.Find(x => x.IsGoodPerk && x.PerkIndex == (int)PerkType.MoneyExpenses) != null)
+        if (her.Perks.Find(x => x.IsGoodPerk && x.PerkIndex == (int)MerchantGoodPerk.BestInheritor) != null)
             return 100;
         else
             return Mathf.Clamp(Mathf.RoundToInt(90.0f / Player.Inheritors.Count * percentages[her.Love]), 50, 100);

@@ -6,6 +6,7 @@ public class MapStarterTweak : MonoBehaviour
     public void StartGame() {
         // Allows Threader to instantiate the world once generation is done.
         Global.CanDraw = true;
+        Global.EncounterManager.AddFirstEncounters();
     }
 
     public void RestartGame() {

@@ -86,10 +86,7 @@ public static class Player
                 Global.CutsceneManager.StartCutscene(Global.CutsceneManager.EndingNoMoneyCutscene);
             }
         }
-        
-        // Runs after the money branch as well, so with negative money and no heirs the no-heirs
-        // ending is started a second time.
-        if (TurnsLeft <= 0 && Inheritors.Count <= 0)
+        else if (TurnsLeft <= 0 && Inheritors.Count <= 0)
         {
             Global.MusicBox.PlayAudio(AudioType.BadEndingTheme, AudioSourceType.Music);
             Global.CutsceneManager.StartCutscene(Global.CutsceneManager.EndingNoInheritorsCutscene);

@@ -33,6 +33,7 @@ public class PlayerManager : MonoBehaviour
         Global.BankManager.GetFirstLoan();
 
         Global.GameState = GameState.World;
+        Global.MusicBox.PlayAudio(AudioType.WorldTheme, AudioSourceType.Music);
         Global.GameUI.RedrawWorldUI();
     }
 

@@ -31,4 +31,7 @@ public enum ProductType
     Baggage,
     Wife,
     Child,
+    Banknote,
+    Goldpiece,
+    Writ,
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Price record for one product. The price starts at the ware's standard price, and UpdatePrice
-/// does not change any field.
+/// moves it by TradeChange of that price, between the bottom and top rates of it.
 /// </summary>
 public class SellRate
 {
@@ -25,5 +25,7 @@ public class SellRate
 
     public void UpdatePrice(bool isUp)
     {
+        float standartPrice = Ware.GetWareStandartPrice(Type);
+        CurrentPrice = Mathf.Clamp(CurrentPrice + (isUp ? TradeChange : -TradeChange) * standartPrice, BottomStandartPriceRate * standartPrice, TopStandartPriceRate * standartPrice);
     }
 }

@@ -47,8 +47,7 @@ public class Settlement
     public Settlement(Vector2Int position, TileType type, int size, Vector2Int settlementDistrictRange)
     {
         HasPlayerMet = false;
-        // HasMansion starts true here, so PutMansion does not change the value for any settlement.
-        HasMansion = true;
+        HasMansion = false;
         Position = position;
         Type = type;
         Name = GenerateName(Type);
@@ -83,8 +82,8 @@ public class Settlement
         int amount = Global.RND.Next(1, 4);
         for (int i = 0; i < amount; i++)
         {
-            LoanType type = Global.RND.Next(0, 2) == 0 ? LoanType.Personal : LoanType.Commercial;
-            if (type == LoanType.Personal)
+            LoanType type = Global.RND.Next(0, 2) == 0 ? LoanType.Debt : LoanType.Credit;
+            if (type == LoanType.Debt)
             {
                 // Personal and commercial offers differ only in the ranges of their second and
                 // third arguments. All upper bounds are exclusive.

@@ -374,7 +374,7 @@ public class TradeUI : MonoBehaviour
         currentSettlement.Wives.Clear();
 
         // The marriage takes up one inventory slot as a Wife ware with an amount of 1.
-        Player.PlayerEconomy.Products[Player.PlayerEconomy.FindEmptyIndexInProducts()] = Ware.GetWare(ProductType.Wife, 1);
+        Player.PlayerEconomy.Products[Player.PlayerEconomy.FindEmptyIndexInProducts(false)] = Ware.GetWare(ProductType.Wife, 1);
 
         Global.EncounterManager.SetBirthEncounters();
 
@@ -411,7 +411,7 @@ public class TradeUI : MonoBehaviour
             {
                 for (int i = 0; i < wife.Perks.Count; i++)
                 {
-                    wifeViewPerks.text += wife.Perks[i].TranslatePerk();
+                    wifeViewPerks.text += wife.Perks[i].TranslatePerk(true);
                     wifeViewPerks.text += i != wife.Perks.Count - 1 ? "\n" : "";
                 }
             }
@@ -772,7 +772,10 @@ public class TradeUI : MonoBehaviour
 
     private void OpenBarrack()
     {
+        CloseAllBuildingUI();
 
+        barrackUI.SetActive(true);
+        barrackObjectUI.SetActive(true);
     }
 
     private void OpenMansion()

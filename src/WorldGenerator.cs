@@ -126,7 +126,7 @@ public class WorldGenerator : MonoBehaviour
                 TileType type;
                 GameObject prefab = GetPrefab(noise, medLevel, out isWater, out type);
                 Vector2Int vector2Int = new Vector2Int(x, y);
-                Global.WorldObjectGrid[vector2Int.x, vector2Int.y] = new WorldPoint(new Vector3(vector2Int.x, 0, vector2Int.y), prefab, isWater, type, medLevel, noise);
+                Global.WorldObjectGrid[vector2Int.x, vector2Int.y] = new WorldPoint(new Vector3(vector2Int.x, 0, vector2Int.y), prefab, isWater, type, medLevel, noise, -1);
                 // Pathfinder weights start from terrain and are overwritten later by forest,
                 // settlement and road weights for the same cell.
                 Global.PathfinderGrid[x, y] = GetPathfinderWeightValues(type, noise, medLevel);
@@ -277,12 +277,11 @@ public class WorldGenerator : MonoBehaviour
             {
                 if (Global.AddObjectGrid[item[i].x, item[i].y] != null)
                 {
-                    // Roads pass through settlements without replacing their tiles. Settlement
-                    // tiles still count as connections in GetRoadPrefab.
-                    if (Global.AddObjectGrid[item[i].x, item[i].y].Type == TileType.Village) continue;
-                    if (Global.AddObjectGrid[item[i].x, item[i].y].Type == TileType.City) continue;
+                    // Roads pass through settlements without replacing their tiles. Village and
+                    // city tiles still count as connections in GetRoadPrefab.
+                    if (Global.AddObjectGrid[item[i].x, item[i].y].SettlementID != -1) continue;
                 }
-                Global.AddObjectGrid[item[i].x, item[i].y] = new WorldPoint(new Vector3(item[i].x, 0, item[i].y), roadPrefabs[0], false, TileType.Road, 0, 0);
+                Global.AddObjectGrid[item[i].x, item[i].y] = new WorldPoint(new Vector3(item[i].x, 0, item[i].y), roadPrefabs[0], false, TileType.Road, 0, 0, -1);
                 Global.PathfinderGrid[item[i].x, item[i].y] = GetPathfinderWeightValues(TileType.Road, Global.WorldObjectGrid[item[i].x, item[i].y].YPos, Global.WorldObjectGrid[item[i].x, item[i].y].MediumLevel);
             }
             GlobalThreader.Threader.AddLoadingBar();
@@ -427,7 +426,7 @@ public class WorldGenerator : MonoBehaviour
                 // Only earth-type land can get trees. Water and both mountain types are excluded.
                 if (Global.WorldObjectGrid[x, y].Type != TileType.Water && Global.WorldObjectGrid[x, y].Type != TileType.Mountain && Global.WorldObjectGrid[x, y].Type != TileType.MountainPeak && noise >= treeLevel)
                 {
-                    Global.AddObjectGrid[x, y] = new WorldPoint(new Vector3(x, 0, y), treePrefab, false, TileType.Trees, 0, 0);
+                    Global.AddObjectGrid[x, y] = new WorldPoint(new Vector3(x, 0, y), treePrefab, false, TileType.Trees, 0, 0, -1);
                     Global.PathfinderGrid[x, y] = GetPathfinderWeightValues(TileType.Trees, Global.WorldObjectGrid[x, y].YPos, Global.WorldObjectGrid[x, y].MediumLevel);
                     // The bar advances only for tree cells, yet its total is the full cell count,
                     // so it rarely reaches the end.
