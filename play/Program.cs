@@ -45,6 +45,7 @@ public static class Commands
     public const float FrameTime = 0.02f;
 
     static Dictionary<TMP_Text, string> shown = new Dictionary<TMP_Text, string>();
+    static string cameraShown;
 
     public static string Start()
     {
@@ -171,6 +172,12 @@ public static class Commands
                 text.AppendLine(go.name + ": " + label.text.Replace("\n", " | "));
         }
         shown = visible;
+
+        Transform view = Camera.main.transform;
+        string camera = string.Format(CultureInfo.InvariantCulture, "Камера: ({0:0.#}, {1:0.#}, {2:0.#}), поворот {3:0.#}", view.position.x, view.position.y, view.position.z, view.eulerAngles.y);
+        if (camera != cameraShown)
+            text.AppendLine(camera);
+        cameraShown = camera;
         return text.ToString();
     }
 }

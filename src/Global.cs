@@ -39,9 +39,6 @@ public static class Global
     public static EncounterManager EncounterManager;
     public static CutsceneManager CutsceneManager;
 
-    private static readonly string[] maleNames = { "Иван", "Пётр", "Фёдор", "Василий", "Григорий", "Никита", "Савва", "Тимофей", "Емельян", "Афанасий", "Кузьма", "Прохор", "Трофим", "Ярослав", "Мирон", "Демид" };
-    private static readonly string[] femaleNames = { "Мария", "Анна", "Дарья", "Марфа", "Аграфена", "Ульяна", "Василиса", "Евдокия", "Пелагея", "Арина", "Любава", "Злата", "Милослава", "Ефросинья", "Олеся", "Забава" };
-
     /// <summary>
     /// The sum with the word "монета" in the form its number takes: 1 монета, 3 монеты, 11 монет.
     /// </summary>
@@ -54,12 +51,14 @@ public static class Global
 
     public static string GenerateMaleName()
     {
-        return maleNames[RND.Next(0, maleNames.Length)];
+        string[] names = { "Иван", "Пётр", "Фёдор", "Василий", "Григорий", "Никита", "Савва", "Тимофей", "Емельян", "Афанасий", "Кузьма", "Прохор", "Трофим", "Ярослав", "Мирон", "Демид" };
+        return names[RND.Next(0, names.Length)];
     }
 
     public static string GenerateFemaleName()
     {
-        return femaleNames[RND.Next(0, femaleNames.Length)];
+        string[] names = { "Мария", "Анна", "Дарья", "Марфа", "Аграфена", "Ульяна", "Василиса", "Евдокия", "Пелагея", "Арина", "Любава", "Злата", "Милослава", "Ефросинья", "Олеся", "Забава" };
+        return names[RND.Next(0, names.Length)];
     }
 
     public static CharacterSkin GetSkin(ReplacerType type)

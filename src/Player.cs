@@ -354,7 +354,7 @@ public static class Player
             // Выбираем ресурс, учётываем цену товара
             if (item != null && item.StandartPrice > 0)
             {
-                for (int c = 0; c < item.CurrentCapacity; c++)
+                while (item.CurrentCapacity > 0)
                 {
                     // A unit priced above the rest of the debt still counts in full, so the goods
                     // paid away can exceed what was owed.

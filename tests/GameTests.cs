@@ -31,6 +31,9 @@ public class GameTests
         Assert.Contains("♪ Звуки: Щелчок", output);
         Assert.Contains("♪ Звуки 2: Скрип повозки", output);
 
+        float x = Host.SceneObjects.First(x => x.name == "Меню").transform.position.x;
+        Play.Run("wait 0.1");
+        Assert.True(Host.SceneObjects.First(x => x.name == "Меню").transform.position.x > x);
         output = Play.Until(() => Play.Shown("Катсцена: Вступление"));
         Assert.Contains("♪ Музыка: Тема вступления", output);
         Assert.False(Play.Shown("Меню"));
@@ -250,8 +253,13 @@ public class GameTests
         Assert.Contains("♪ Звуки 2: Поцелуй", output);
         Assert.Equal(willing.Name, Player.Wife.Name);
         Assert.Equal(0, Player.PlayerEconomy.CurrentMoney);
-        Assert.Contains(Player.PlayerEconomy.Products, x => x != null && x.Type == ProductType.Wife);
+        Assert.Equal(ProductType.Wife, Player.PlayerEconomy.Products[1].Type);
         Assert.Equal(-1, Player.Expenses);
+
+        Player.PlayerEconomy.SetMoney(1000);
+        Play.Run("point none", "press TradeUI.OpenSettlement", "press TradeUI.StartLeaveSettlement", "wait 0.4");
+        PlayUntilEncounter("Роды");
+        Assert.InRange(60 - Player.TurnsLeft, 2, 7);
     }
 
     [Fact]
@@ -359,23 +367,38 @@ public class GameTests
     public void WhenTheTurnsRunOutTheChosenHeirInherits()
     {
         Play.NewGame();
+        Inheritor favourite = new Inheritor();
+        favourite.SetPerks(new List<MerchantPerk> { new MerchantPerk(true, (int)MerchantGoodPerk.BestInheritor, false, 1) });
         Inheritor heir = new Inheritor();
-        heir.SetPerks(new List<MerchantPerk> { new MerchantPerk(true, (int)MerchantGoodPerk.BestInheritor, false, 1) });
+        heir.SetPerks(new List<MerchantPerk> { new MerchantPerk(true, (int)MerchantGoodPerk.Charismatic, false, 2) });
+        Player.Inheritors.Add(favourite);
         Player.Inheritors.Add(heir);
         Player.TurnsLeft = 1;
-        int money = Player.PlayerEconomy.CurrentMoney;
+        List<Wife> brides = Global.Settlements[0].Wives;
 
         PlayUntilEncounter("Смерть торговца");
         Play.Run("press EncounterManager.PlayEncounter", "wait 0.3", "point Inheritor 0");
-        Assert.Equal(heir.Name, Play.Text("Наследник"));
+        Assert.Equal(favourite.Name, Play.Text("Наследник"));
         Assert.Contains("Получит 100%", Play.Text("Доля"));
 
-        Play.Run("click", "wait 0.6", "press HeritageManager.ExitHeritage", "press EncounterManager.CloseEncounter");
-        Play.BackToWorld();
+        Play.Run("point Inheritor 1");
+        float[] shares = { 0.1f, 0.2f, 0.4f, 0.6f, 0.8f, 1, 1.25f, 1.5f, 1.75f, 2 };
+        int share = Mathf.Clamp(Mathf.RoundToInt(90f / 2 * shares[heir.Love]), 50, 100);
+        Assert.Contains("Получит " + share + "%", Play.Text("Доля"));
+        int money = Player.PlayerEconomy.CurrentMoney;
+        Play.Run("click", "wait 0.6");
+        Assert.Equal(Mathf.RoundToInt(money * share / 100f), Player.PlayerEconomy.CurrentMoney);
+        Assert.Equal(Mathf.RoundToInt(5 * share / 100f), Player.PlayerEconomy.Products.Where(x => x != null && x.Type == ProductType.Wheat).Sum(x => x.CurrentCapacity));
+        Play.Run("press HeritageManager.ExitHeritage", "press EncounterManager.CloseEncounter");
         Assert.Equal(heir.Name, Player.Name);
+        Assert.Equal(2, Player.Charisma);
+        Assert.Equal(heir.Skins.Select(x => x.Color), Player.Skins.Select(x => x.Color));
         Assert.True(Player.TurnsLeft > 0);
-        Assert.Equal(2, Player.Expenses);
+        Assert.Equal(3, Player.Expenses);
         Assert.Empty(Player.Inheritors);
+        Assert.NotSame(brides, Global.Settlements[0].Wives);
+
+        Play.BackToWorld();
         Assert.Equal(heir.Name, Play.Text("Имя"));
     }
 
