@@ -85,7 +85,7 @@ public class Settlement
             LoanType type = Global.RND.Next(0, 2) == 0 ? LoanType.Debt : LoanType.Credit;
             if (type == LoanType.Debt)
             {
-                // Personal and commercial offers differ only in the ranges of their second and
+                // Debts and credits differ only in the ranges of their second and
                 // third arguments. All upper bounds are exclusive.
                 Loans.Add(new Loan(type, Global.RND.Next(150, 1000), Global.RND.Next(100, 350), Global.RND.Next(30, 75)));
             }

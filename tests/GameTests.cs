@@ -13,8 +13,9 @@ public class GameTests
     [Fact]
     public void NewGamePutsTheWagonOnASettlementWithTheFirstLoan()
     {
-        Play.NewGame();
+        string output = Play.NewGame();
 
+        Assert.Contains("♪ Музыка: Тема мира", output);
         Assert.Contains(Global.Settlements, x => x.Position == Player.Position);
         Assert.Equal(Global.WorldInstanceGrid[Player.Position.x, Player.Position.y].transform.position, Host.SceneObjects.First(x => x.name == "Повозка").transform.position);
         Assert.Equal(Player.Name, Play.Text("Имя"));
@@ -306,12 +307,25 @@ public class GameTests
         output += Play.Run("wait 1.6");
         Assert.True(Play.Shown("Катсцена: Победа"));
         Assert.Contains("♪ Музыка: Тема победы", output);
+    }
+
+    [Fact]
+    public void RestartAfterAnEndingStartsAPlayableNewGame()
+    {
+        Play.NewGame();
+        Player.Expenses = -1000;
+        Host.Pointer = Play.SettlementObject(Play.Reachable(x => true));
+        Play.Run("wait 0.02", "click", "point none", "wait 0.3");
+        Assert.True(Play.Shown("Катсцена: Разорение"));
 
         Play.Run("press MapStarterTweak.RestartGame");
         Assert.True(Play.Shown("Меню"));
+        Assert.False(Global.GameOver);
         Play.Run("press MenuManager.StartGame");
         Play.Until(() => Global.GameState == GameState.World);
-        Assert.Equal(500 + 300, Player.PlayerEconomy.CurrentMoney);
+        Assert.Equal(0, Player.Expenses);
+        Play.TravelTo(Play.Reachable(x => true));
+        Assert.True(Player.TurnsLeft < 60);
     }
 
     [Fact]
