@@ -98,7 +98,11 @@ public static class Commands
                 return "Неизвестная команда: " + words[0] + "\n";
         }
 
+        Camera camera = Camera.main;
         Host.Frame(FrameTime);
+        // A scene loaded at the end of the frame starts on the next one, before any input.
+        if (Camera.main != camera)
+            Host.Frame(FrameTime);
         return Output();
     }
 
