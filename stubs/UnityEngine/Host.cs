@@ -82,10 +82,6 @@ namespace UnityEngine
             get { return Engine.quitRequested; }
         }
 
-        public static bool Building
-        {
-            get { return Engine.building; }
-        }
     }
 
     internal static class Engine

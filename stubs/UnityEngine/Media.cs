@@ -15,11 +15,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0f;
-        }
-
         public void SetInteger(string name, int value)
         {
             integers[name] = value;
@@ -33,11 +28,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return bools.TryGetValue(name, out bool value) && value;
         }
 
         internal override void CopyStateFrom(Component original)
@@ -60,7 +50,7 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
 
-        // Playing lasts clip.length seconds of Time.time, or until Stop.
+        // Playing lasts clip.length seconds of the frames' clock, or until Stop.
         public bool isPlaying
         {
             get { return playing && !ReferenceEquals(clip, null) && Time.clock - startedAt < clip.length; }

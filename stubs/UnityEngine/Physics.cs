@@ -9,32 +9,24 @@ namespace UnityEngine
             this.direction = direction.normalized;
         }
 
-        public Vector3 origin { get; }
+        internal Vector3 origin { get; }
 
-        public Vector3 direction { get; }
+        internal Vector3 direction { get; }
     }
 
     public struct RaycastHit
     {
-        internal RaycastHit(Collider collider, Vector3 point)
+        internal RaycastHit(Collider collider)
         {
             this.collider = collider;
-            this.point = point;
         }
 
         public Collider collider { get; }
-
-        public Vector3 point { get; }
-
-        public Transform transform
-        {
-            get { return ReferenceEquals(collider, null) ? null : collider.transform; }
-        }
     }
 
     public struct LayerMask
     {
-        public int value { get; set; }
+        internal int value { get; set; }
 
         public static implicit operator int(LayerMask mask)
         {
@@ -78,7 +70,7 @@ namespace UnityEngine
             {
                 if (c is Collider collider && collider.enabled)
                 {
-                    hitInfo = new RaycastHit(collider, target.transform.position);
+                    hitInfo = new RaycastHit(collider);
                     return true;
                 }
             }

@@ -64,11 +64,6 @@ namespace UnityEngine
         internal static double clock;
 
         public static float deltaTime { get; internal set; }
-
-        public static float time
-        {
-            get { return (float)clock; }
-        }
     }
 
     public static class Screen
