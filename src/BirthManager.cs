@@ -122,8 +122,8 @@ public class BirthManager : MonoBehaviour
         Debug.Log("Перки до: " + Player.Perks.Count);
 
         // Убираем случайные перки у каждого родителя
-        int fatherRemoveCount = Mathf.CeilToInt(fperks.Count / 2);
-        int motherRemoveCount = Mathf.CeilToInt(mperks.Count / 2);
+        int fatherRemoveCount = Mathf.CeilToInt(fperks.Count / 2f);
+        int motherRemoveCount = Mathf.CeilToInt(mperks.Count / 2f);
         for (int i = 0; i < fatherRemoveCount; i++)
         {
             // Random.Range with int arguments excludes the upper bound, so removeIndex always
@@ -146,8 +146,8 @@ public class BirthManager : MonoBehaviour
             MerchantPerk oppositePerk = mperks.Find(x => x.PerkIndex == fperks[i].OppositePerk && x.IsGoodPerk != fperks[i].IsGoodPerk) ?? mperks.Find(x => x.IsGoodPerk == fperks[i].IsGoodPerk && x.PerkIndex == fperks[i].PerkIndex);
             // When intensify is true the two levels add up, otherwise the smaller level is
             // subtracted from the larger. Example: father +2, mother opposite +2 of other polarity
-            // gives 0 difference only if levels differ, since equal levels fall into neither
-            // branch below.
+            // gives 0, so opposite perks of equal level fall into neither branch below and cancel;
+            // identical perks of equal level add up in the second.
             bool intensify = oppositePerk != null && oppositePerk.PerkIndex == fperks[i].PerkIndex && oppositePerk.IsGoodPerk == fperks[i].IsGoodPerk;
 
             // Comparison is by reference, so the index is the perk's row in the father's displayed
@@ -210,7 +210,7 @@ public class BirthManager : MonoBehaviour
 
                 go = secondGo = null;
             }
-            else if (oppositePerk.PerkLevel < fperks[i].PerkLevel)
+            else if (oppositePerk.PerkLevel < fperks[i].PerkLevel || intensify)
             {
                 // Если значение противоположного перка МЕНЬШЕ - высчитываем разницу, выводим перк из деда
                 inheritorPerks.Add(new MerchantPerk(fperks[i].IsGoodPerk, fperks[i].PerkIndex, false, intensify ? fperks[i].PerkLevel + oppositePerk.PerkLevel : fperks[i].PerkLevel - oppositePerk.PerkLevel));
@@ -322,11 +322,11 @@ public class BirthManager : MonoBehaviour
 
         // Находим место в продуктах, ставим туда котёнка
         int index = Player.PlayerEconomy.FindEmptyIndexInProducts(true);
-        if (index == -1)
+        // When every slot is a wife or a child, the child takes no slot.
+        if (index == -1 && System.Array.Exists(Player.PlayerEconomy.Products, x => x.Type != ProductType.Wife && x.Type != ProductType.Child))
         {
             bool success = false;
 
-            // This loop never ends if every product slot is a wife or a child.
             do
             {
                 success = false;
@@ -340,7 +340,8 @@ public class BirthManager : MonoBehaviour
         }
 
 
-        Player.PlayerEconomy.Products[index] = Ware.GetWare(ProductType.Child, 1);
+        if (index != -1)
+            Player.PlayerEconomy.Products[index] = Ware.GetWare(ProductType.Child, 1);
         // The newborn lowers the expense counter by one.
         Player.Expenses--;
         Global.GameUI.UpdateFamilyView();

@@ -63,7 +63,11 @@ public class MaterialColorReplacer : MonoBehaviour
         }
 
         // Starts from a fresh copy each time, so replacement rules act on initialTexture and not
-        // on the output of the previous run.
+        // on the output of the previous run; the previous output is destroyed.
+        if (modifiedTexture != null)
+        {
+            Destroy(modifiedTexture);
+        }
         modifiedTexture = CreateTextureCopy(initialTexture);
         // Rules run in list order on the same texture, so a later rule can match pixels that an
         // earlier rule has just recoloured.
@@ -137,10 +141,6 @@ public class MaterialColorReplacer : MonoBehaviour
             {
                 renderer.material = newMaterial;
             }
-
-            // After this, the next ChangeColors builds on the recoloured result instead of the
-            // pristine copy.
-            initialTexture = modifiedTexture;
         }
     }
 
@@ -154,6 +154,10 @@ public class MaterialColorReplacer : MonoBehaviour
             // two agree only when that property is the main texture.
             newMaterial.SetTexture(texturePropertyName, sourceTexture);
             targetRenderer.material = newMaterial;
+            foreach (Renderer renderer in applyRenderers)
+            {
+                renderer.material = newMaterial;
+            }
 
             if (modifiedTexture != null)
             {

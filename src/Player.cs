@@ -213,7 +213,8 @@ public static class Player
         {
             int index = PlayerEconomy.FindEmptyIndexInProducts(true);
 
-            PlayerEconomy.Products[index] = Ware.GetWare(ProductType.Baggage, 1);
+            if (index != -1)
+                PlayerEconomy.Products[index] = Ware.GetWare(ProductType.Baggage, 1);
         }
     }
 

@@ -53,7 +53,9 @@ public class Threader : MonoBehaviour
 
             Global.PlayerManager.SetupPlayerVariables();
 
-            timer.Start();
+            loadingLabel.gameObject.SetActive(true);
+
+            timer.Restart();
 
             generationThread = new Thread(() => worldGenerator.GenerateWorld());
             generationThread.Start();
@@ -76,25 +78,22 @@ public class Threader : MonoBehaviour
 
     private void FixedUpdate() {
 
-        // While the thread runs, only its state is checked. The bar is redrawn only when no thread
-        // is alive.
+        // While the thread runs, its state is checked; the bar is redrawn on every step.
         if (generationThread != null) {
             if (generationThread.ThreadState == ThreadState.Stopped) {
                 generationThread = null;
                 timer.Stop();
 
                 System.TimeSpan elapsed = timer.Elapsed;
-                Debug.Log("Поток генерации: " + string.Format("{0:0}.{1:0}", elapsed.TotalSeconds, elapsed.TotalMilliseconds));
+                Debug.Log("Поток генерации: " + string.Format("{0:0}.{1:000}", (int)elapsed.TotalSeconds, elapsed.Milliseconds));
 
                 generationOver = true;
             }
         }
-        else {
-            // The divisor is clamped to at least 1, so an unset or zero maximum cannot divide by
-            // zero.
-            loadingBar.localScale = new Vector3(barCurrentAmount / Mathf.Clamp(barMaximumAmount, 1, 999999), 1, 1);
-            loadingLabel.text = loadingLabelText;
-        }
+        // The divisor is clamped to at least 1, so an unset or zero maximum cannot divide by
+        // zero.
+        loadingBar.localScale = new Vector3(barCurrentAmount / Mathf.Clamp(barMaximumAmount, 1, 999999), 1, 1);
+        loadingLabel.text = loadingLabelText;
 
         // Both conditions are required: generation must have finished and StartGame must have set
         // CanDraw. Whichever comes later triggers the build.

@@ -116,11 +116,11 @@ public class Tradeble : MonoBehaviour
                     // player, otherwise the seller's.
                     if (IsPlayer)
                     {
-                        _buyEconomy.SellRates.Find(x => x.Type == Ware.Type).UpdatePrice(true);
+                        _buyEconomy.SellRates.Find(x => x.Type == Ware.Type)?.UpdatePrice(true);
                     }
                     else
                     {
-                        _sellEconomy.SellRates.Find(x => x.Type == Ware.Type).UpdatePrice(false);
+                        _sellEconomy.SellRates.Find(x => x.Type == Ware.Type)?.UpdatePrice(false);
                     }
                     GetComponent<TextEffect>().Pop();
                     Debug.Log("Удачная сделка!");

@@ -175,9 +175,9 @@ public class WorldGenerator : MonoBehaviour
     private void PlaceSettlements(SettlementTypeBase settlementType)
     {
         List<Settlement> sets = new List<Settlement>();
-        // The random upper bound is drawn again on every pass, so the effective count varies. Next
-        // excludes the upper bound, so AmountRange.y itself is never reached.
-        for (int i = 0; i < Global.RND.Next((int)settlementType.AmountRange.x, (int)settlementType.AmountRange.y); i++)
+        // The count is drawn once. Next excludes the upper bound, so AmountRange.y itself is never
+        // reached.
+        for (int i = 0, amount = Global.RND.Next((int)settlementType.AmountRange.x, (int)settlementType.AmountRange.y); i < amount; i++)
         {
             bool done = false;
             Vector2Int position;
@@ -428,10 +428,8 @@ public class WorldGenerator : MonoBehaviour
                 {
                     Global.AddObjectGrid[x, y] = new WorldPoint(new Vector3(x, 0, y), treePrefab, false, TileType.Trees, 0, 0, -1);
                     Global.PathfinderGrid[x, y] = GetPathfinderWeightValues(TileType.Trees, Global.WorldObjectGrid[x, y].YPos, Global.WorldObjectGrid[x, y].MediumLevel);
-                    // The bar advances only for tree cells, yet its total is the full cell count,
-                    // so it rarely reaches the end.
-                    GlobalThreader.Threader.AddLoadingBar();
                 }
+                GlobalThreader.Threader.AddLoadingBar();
             }
         }
     }

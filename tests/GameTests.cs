@@ -15,6 +15,7 @@ public class GameTests
     {
         string output = Play.NewGame();
 
+        Assert.Contains("Этап загрузки: Генерация", output);
         Assert.Contains("♪ Музыка: Тема мира", output);
         Assert.Contains(Global.Settlements, x => x.Position == Player.Position);
         Assert.Equal(Global.WorldInstanceGrid[Player.Position.x, Player.Position.y].transform.position, Host.SceneObjects.First(x => x.name == "Повозка").transform.position);
@@ -176,7 +177,7 @@ public class GameTests
     public void MarketTradesMoveGoodsMoneyAndPriceAndRefuseWhatCannotBeDone()
     {
         Play.NewGame();
-        Economy market = Play.EnterFirst(x => x.Economy.Products.Any(p => p != null && p.Type != ProductType.Wheat)).Economy;
+        Economy market = Play.EnterFirst(x => x.Economy.HasEmptyInProducts() && x.Economy.Products.Any(p => p != null && p.Type != ProductType.Wheat)).Economy;
         Play.Run("point Market", "click", "point none");
         Assert.True(Play.Shown("Экран рынка"));
 
@@ -375,6 +376,23 @@ public class GameTests
         Play.Run("press EncounterManager.CloseEncounter");
         Play.BackToWorld();
         Assert.Equal(3, Host.SceneObjects.Count(x => x.tag == "Perks Info" && x.activeInHierarchy));
+
+        MerchantPerk Kind() => new MerchantPerk(true, (int)MerchantGoodPerk.Kind, false, 2);
+        Player.Perks = new List<MerchantPerk> { Kind(), Kind() };
+        Player.Wife.Perks.Clear();
+        Player.Wife.Perks.AddRange(new[] { Kind(), Kind() });
+        Global.EncounterManager.AddEncounter(new Encounter { Name = "Роды", CheckType = EncounterCheckType.Birth }, 0, true, false);
+        PlayUntilEncounter("Роды");
+        Play.Run("press EncounterManager.PlayEncounter");
+        Play.Until(() => Player.Inheritors.Count == 2);
+        Assert.Equal(4, Player.Inheritors[1].Perks.Single(x => x.PerkIndex == (int)MerchantGoodPerk.Kind).PerkLevel);
+
+        for (int i = 0; i < Player.PlayerEconomy.Products.Length; i++)
+            if (Player.PlayerEconomy.Products[i]?.Type != ProductType.Wife)
+                Player.PlayerEconomy.Products[i] = Ware.GetWare(ProductType.Child, 1);
+        Play.Run("press BirthManager.ExitBirth");
+        Assert.Equal(-2, Player.Expenses);
+        Assert.Equal(11, Player.PlayerEconomy.Products.Count(x => x.Type == ProductType.Child));
     }
 
     [Fact]
@@ -414,6 +432,13 @@ public class GameTests
 
         Play.BackToWorld();
         Assert.Equal(heir.Name, Play.Text("Имя"));
+
+        Inheritor last = new Inheritor();
+        last.SetPerks(new List<MerchantPerk>());
+        for (int i = 0; i < Player.PlayerEconomy.Products.Length; i++)
+            Player.PlayerEconomy.Products[i] ??= Ware.GetWare(ProductType.Child, 1);
+        Player.Inheritate(last, 100);
+        Assert.Equal(last.Skins, Player.Skins);
     }
 
     [Fact]
