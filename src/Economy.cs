@@ -104,18 +104,10 @@ public class Economy {
     /// never restocks.
     /// </summary>
     public Economy(Ware[] products, int startingMoney) {
-        List<ProductType> se = new List<ProductType>();
-        se.Add(ProductType.Wheat);
-        se.Add(ProductType.Meat);
-        se.Add(ProductType.IronOre);
-        se.Add(ProductType.Gems);
-        se.Add(ProductType.Leather);
-        se.Add(ProductType.Bread);
-        se.Add(ProductType.Jewelry);
-        se.Add(ProductType.Weapon);
-        se.Add(ProductType.Armor);
-        se.Add(ProductType.Spice);
-        ProductTypes = se;
+        ProductTypes = new List<ProductType> {
+            ProductType.Wheat, ProductType.Meat, ProductType.IronOre, ProductType.Gems, ProductType.Leather,
+            ProductType.Bread, ProductType.Jewelry, ProductType.Weapon, ProductType.Armor, ProductType.Spice
+        };
         CapacityUpdateMax = 1;
         CurrentMoney = startingMoney;
         Products = products;
@@ -129,18 +121,10 @@ public class Economy {
     /// sizes, timers and per-product sell rates for the tile type, then stocks the slots.
     /// </summary>
     public Economy(TileType type) {
-        List<ProductType> se = new List<ProductType>();
-        se.Add(ProductType.Wheat);
-        se.Add(ProductType.Meat);
-        se.Add(ProductType.IronOre);
-        se.Add(ProductType.Gems);
-        se.Add(ProductType.Leather);
-        se.Add(ProductType.Bread);
-        se.Add(ProductType.Jewelry);
-        se.Add(ProductType.Weapon);
-        se.Add(ProductType.Armor);
-        se.Add(ProductType.Spice);
-        ProductTypes = se;
+        ProductTypes = new List<ProductType> {
+            ProductType.Wheat, ProductType.Meat, ProductType.IronOre, ProductType.Gems, ProductType.Leather,
+            ProductType.Bread, ProductType.Jewelry, ProductType.Weapon, ProductType.Armor, ProductType.Spice
+        };
 		SettlementType = type;
 
 		// Subscribes to the global time event; the timer only advances while this handler stays
@@ -154,145 +138,110 @@ public class Economy {
 		switch (type) {
 			case TileType.Village:
 			default: {
-				List<ProductType> se_0 = new List<ProductType>();
-				se_0.Add(ProductType.Wheat);
-				se_0.Add(ProductType.Leather);
-				ProductSpecialities = se_0;
-				List<ProductType> se_1 = new List<ProductType>();
-				se_1.Add(ProductType.Bread);
-				se_1.Add(ProductType.Meat);
-				se_1.Add(ProductType.Spice);
-				ProductPurchasing = se_1;
+				ProductSpecialities = new List<ProductType> { ProductType.Wheat, ProductType.Leather };
+				ProductPurchasing = new List<ProductType> { ProductType.Bread, ProductType.Meat, ProductType.Spice };
 				// Ticks between restocks, 60 to 119 for a village.
 				CapacityUpdateMax = Global.RND.Next(60, 120);
 				// Two to four slots; the array length is fixed for the life of the settlement.
 				InventoryAmount = Global.RND.Next(2, 5);
 				Products = new Ware[InventoryAmount];
 				UpdateCapacityChance = Global.RND.Next(50, 75);
-				List<SellRate> se_2 = new List<SellRate>();
-				se_2.Add(new SellRate(ProductType.Wheat, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Leather, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Bread, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Meat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Spice, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.IronOre, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Gems, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Jewelry, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Weapon, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_2.Add(new SellRate(ProductType.Armor, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				SellRates = se_2;
+				SellRates = new List<SellRate> {
+					new SellRate(ProductType.Wheat, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Leather, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Bread, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Meat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Spice, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.IronOre, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Gems, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Jewelry, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Weapon, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Armor, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f)
+				};
 				break;
 			}
 			case TileType.City: {
-				List<ProductType> se_3 = new List<ProductType>();
-				se_3.Add(ProductType.Bread);
-				se_3.Add(ProductType.Meat);
-				ProductSpecialities = se_3;
-				List<ProductType> se_4 = new List<ProductType>();
-				se_4.Add(ProductType.Wheat);
-				se_4.Add(ProductType.Gems);
-				se_4.Add(ProductType.Jewelry);
-				ProductPurchasing = se_4;
+				ProductSpecialities = new List<ProductType> { ProductType.Bread, ProductType.Meat };
+				ProductPurchasing = new List<ProductType> { ProductType.Wheat, ProductType.Gems, ProductType.Jewelry };
 				CapacityUpdateMax = Global.RND.Next(150, 250);
 				InventoryAmount = Global.RND.Next(4, 9);
 				Products = new Ware[InventoryAmount];
 				UpdateCapacityChance = Global.RND.Next(35, 75);
-				List<SellRate> se_5 = new List<SellRate>();
-				se_5.Add(new SellRate(ProductType.Bread, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Meat, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Wheat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Gems, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Jewelry, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.IronOre, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Armor, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Leather, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Weapon, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_5.Add(new SellRate(ProductType.Spice, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				SellRates = se_5;
+				SellRates = new List<SellRate> {
+					new SellRate(ProductType.Bread, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Meat, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Wheat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Gems, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Jewelry, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.IronOre, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Armor, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Leather, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Weapon, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Spice, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f)
+				};
 				break;
 			}
 			case TileType.Port: {
-				List<ProductType> se_6 = new List<ProductType>();
-				se_6.Add(ProductType.Spice);
-				se_6.Add(ProductType.Jewelry);
-				ProductSpecialities = se_6;
-				List<ProductType> se_7 = new List<ProductType>();
-				se_7.Add(ProductType.Leather);
-				se_7.Add(ProductType.Weapon);
-				se_7.Add(ProductType.Armor);
-				ProductPurchasing = se_7;
+				ProductSpecialities = new List<ProductType> { ProductType.Spice, ProductType.Jewelry };
+				ProductPurchasing = new List<ProductType> { ProductType.Leather, ProductType.Weapon, ProductType.Armor };
 				CapacityUpdateMax = Global.RND.Next(250, 350);
 				InventoryAmount = Global.RND.Next(4, 9);
 				Products = new Ware[InventoryAmount];
 				UpdateCapacityChance = Global.RND.Next(40, 85);
-				List<SellRate> se_8 = new List<SellRate>();
-				se_8.Add(new SellRate(ProductType.Spice, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Jewelry, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Leather, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Weapon, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Armor, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.IronOre, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Meat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Bread, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Wheat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_8.Add(new SellRate(ProductType.Gems, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				SellRates = se_8;
+				SellRates = new List<SellRate> {
+					new SellRate(ProductType.Spice, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Jewelry, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Leather, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Weapon, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Armor, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.IronOre, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Meat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Bread, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Wheat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Gems, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f)
+				};
 				break;
 			}
 			case TileType.Mine: {
-				List<ProductType> se_9 = new List<ProductType>();
-				se_9.Add(ProductType.Gems);
-				se_9.Add(ProductType.IronOre);
-				ProductSpecialities = se_9;
-				List<ProductType> se_10 = new List<ProductType>();
-				se_10.Add(ProductType.Meat);
-				se_10.Add(ProductType.Weapon);
-				se_10.Add(ProductType.Bread);
-				ProductPurchasing = se_10;
+				ProductSpecialities = new List<ProductType> { ProductType.Gems, ProductType.IronOre };
+				ProductPurchasing = new List<ProductType> { ProductType.Meat, ProductType.Weapon, ProductType.Bread };
 				CapacityUpdateMax = Global.RND.Next(40, 80);
 				InventoryAmount = Global.RND.Next(2, 4);
 				Products = new Ware[InventoryAmount];
 				UpdateCapacityChance = Global.RND.Next(75, 100);
-				List<SellRate> se_11 = new List<SellRate>();
-				se_11.Add(new SellRate(ProductType.Gems, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.IronOre, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Meat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Weapon, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Bread, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Jewelry, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Leather, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Armor, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Wheat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_11.Add(new SellRate(ProductType.Spice, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				SellRates = se_11;
+				SellRates = new List<SellRate> {
+					new SellRate(ProductType.Gems, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.IronOre, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Meat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Weapon, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Bread, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Jewelry, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Leather, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Armor, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Wheat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Spice, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f)
+				};
 				break;
 			}
 			case TileType.Stronghold: {
-				List<ProductType> se_12 = new List<ProductType>();
-				se_12.Add(ProductType.Weapon);
-				se_12.Add(ProductType.Armor);
-				ProductSpecialities = se_12;
-				List<ProductType> se_13 = new List<ProductType>();
-				se_13.Add(ProductType.IronOre);
-				se_13.Add(ProductType.Meat);
-				se_13.Add(ProductType.Bread);
-				ProductPurchasing = se_13;
+				ProductSpecialities = new List<ProductType> { ProductType.Weapon, ProductType.Armor };
+				ProductPurchasing = new List<ProductType> { ProductType.IronOre, ProductType.Meat, ProductType.Bread };
 				CapacityUpdateMax = Global.RND.Next(100, 200);
 				InventoryAmount = Global.RND.Next(2, 9);
 				Products = new Ware[InventoryAmount];
 				UpdateCapacityChance = Global.RND.Next(25, 60);
-				List<SellRate> se_14 = new List<SellRate>();
-				se_14.Add(new SellRate(ProductType.Weapon, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Armor, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.IronOre, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Meat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Bread, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Jewelry, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Leather, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Gems, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Wheat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				se_14.Add(new SellRate(ProductType.Spice, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f));
-				SellRates = se_14;
+				SellRates = new List<SellRate> {
+					new SellRate(ProductType.Weapon, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Armor, Global.RND.Next(50, 75) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.IronOre, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Meat, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Bread, Global.RND.Next(125, 175) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Jewelry, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Leather, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Gems, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Wheat, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f),
+					new SellRate(ProductType.Spice, Global.RND.Next(90, 110) / 100f, Global.RND.Next(5, 25) / 100f, Global.RND.Next(8, 12) / 100f, Global.RND.Next(175, 225) / 100f)
+				};
 				break;
 			}
 		}
