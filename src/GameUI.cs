@@ -287,17 +287,17 @@ public class GameUI : MonoBehaviour
     {
         viewPerksName.text = perksInfo.GetName();
         viewPerksName.ForceMeshUpdate();
-        List<MerchantPerk> textTable = perksInfo.GetPerks();
+        List<MerchantPerk> perks = perksInfo.GetPerks();
         viewPerksText.text = "";
-        if (textTable.Count == 0)
+        if (perks.Count == 0)
         {
             viewPerksText.text = "Нет ни одной черты...";
         }
-        for (int i = 0; i < textTable.Count; i++)
+        for (int i = 0; i < perks.Count; i++)
         {
-            viewPerksText.text += textTable[i].TranslatePerk(true);
+            viewPerksText.text += perks[i].TranslatePerk(true);
             // Adds a newline between perks but not after the last one.
-            viewPerksText.text += i < textTable.Count - 1 ? "\n" : "";
+            viewPerksText.text += i < perks.Count - 1 ? "\n" : "";
         }
         viewPerksText.ForceMeshUpdate();
 
@@ -340,8 +340,7 @@ public class GameUI : MonoBehaviour
                         {
                             lastPos = pos;
                             pathfinder = new Pathfinder(Global.PathfinderGrid);
-                            List<Vector2Int> path = pathfinder.FindPath(Player.Position, pos);
-                            lastPath = path;
+                            lastPath = pathfinder.FindPath(Player.Position, pos);
                         }
 
                         // Setup runs only on hover entry; a new settlement is picked up only after

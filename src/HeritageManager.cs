@@ -139,22 +139,22 @@ public class HeritageManager : MonoBehaviour
     /// Returns the share of the fortune as a whole percent. A good BestInheritor perk always gives
     /// 100.
     /// </summary>
-    private int GetHeritagePercentage(Inheritor her)
+    private int GetHeritagePercentage(Inheritor heir)
     {
-        if (her.Perks.Find(x => x.IsGoodPerk && x.PerkIndex == (int)MerchantGoodPerk.BestInheritor) != null)
+        if (heir.Perks.Find(x => x.IsGoodPerk && x.PerkIndex == (int)MerchantGoodPerk.BestInheritor) != null)
             return 100;
         else
-            return Mathf.Clamp(Mathf.RoundToInt(90.0f / Player.Inheritors.Count * percentages[her.Love]), 50, 100);
+            return Mathf.Clamp(Mathf.RoundToInt(90.0f / Player.Inheritors.Count * percentages[heir.Love]), 50, 100);
     }
 
-    private void RedrawInheritageView(Inheritor her)
+    private void RedrawInheritageView(Inheritor heir)
     {
-        heritageViewName.text = her.Name;
+        heritageViewName.text = heir.Name;
         // Forces a mesh rebuild so renderedWidth and renderedHeight reflect the new text before
         // the backdrop is sized from them.
         heritageViewName.ForceMeshUpdate();
 
-        int percentage = GetHeritagePercentage(her);
+        int percentage = GetHeritagePercentage(heir);
 
         heritageViewText.text = "Как главный наследник:\n- Получит " + percentage.ToString() + "% от родительского состояния";
 

@@ -96,8 +96,8 @@ public static class Player
     /// <summary>
     /// Применить черты выбранного наследника
     /// </summary>
-    /// <param name="prks">Выбранный наследник</param>
-    public static void InheritatePerks(List<MerchantPerk> prks)
+    /// <param name="perks">Черты выбранного наследника</param>
+    public static void InheritatePerks(List<MerchantPerk> perks)
     {
         // Every stat is reset first so that traits of the previous trader never carry over to the
         // heir.
@@ -112,7 +112,7 @@ public static class Player
         // Each matching trait overwrites its stat rather than adding to it, so with two traits on
         // one stat the later one in the list wins. Good traits set a positive level and bad traits
         // a negative one.
-        foreach (MerchantPerk perk in prks)
+        foreach (MerchantPerk perk in perks)
             if (perk.IsGoodPerk)
                 switch((MerchantGoodPerk)perk.PerkIndex)
                 {
@@ -169,25 +169,25 @@ public static class Player
     /// <summary>
     /// Применить наследство
     /// </summary>
-    /// <param name="her">Выбранный наследник</param>
+    /// <param name="heir">Выбранный наследник</param>
     /// <param name="heritagePercentage">Процент наследства</param>
-    public static void Inheritate(Inheritor her, int heritagePercentage)
+    public static void Inheritate(Inheritor heir, int heritagePercentage)
     {
         // The trait list is copied so later changes to the player's traits leave the heir's own
         // list untouched.
-        Perks = new List<MerchantPerk>(her.Perks);
+        Perks = new List<MerchantPerk>(heir.Perks);
         InheritatePerks(Perks); // Применяем навыки
         // Expenses grow by one plus the number of remaining siblings, so a larger family costs
         // more each generation. The count is taken before Inheritors is cleared below.
         Expenses += 1 + Inheritors.Count;
         Wife = null;
-        Name = her.Name;
+        Name = heir.Name;
 
         // Must run after InheritatePerks, because the baggage it adds depends on the heir's
         // InventoryManager level.
         InheritateEconomy(heritagePercentage); // Наследуем торговлю
-        Skins = new List<CharacterSkin>(her.Skins);
-        Avatar = (MaleAvatar)her.Avatar;
+        Skins = new List<CharacterSkin>(heir.Skins);
+        Avatar = (MaleAvatar)heir.Avatar;
 
         // Must follow InheritatePerks, since the turn count reads the newly set Longivity.
         SetTurns();
@@ -226,7 +226,7 @@ public static class Player
     private static void InheritateEconomy(int heritagePercentage)
     {
         // Сохраняем все товары
-        List<Ware> unstackable = new List<Ware>();
+        List<Ware> stackable = new List<Ware>();
 
         // Жена отдаёт душу
         int wifeSlot = PlayerEconomy.FindWareIndexByTypeCapacity(ProductType.Wife, 1);
@@ -250,11 +250,11 @@ public static class Player
                 if (PlayerEconomy.Products[i].MaxCapacity > 1)
                 {
                     // Ищем стакаемый товар равный этому в коллекции
-                    Ware find = unstackable.Find(x => x.Type == PlayerEconomy.Products[i].Type);
+                    Ware find = stackable.Find(x => x.Type == PlayerEconomy.Products[i].Type);
 
                     // Если не нашли, то добавляем новый товар в коллекцию
                     if (find == null)
-                        unstackable.Add(Ware.GetWare(PlayerEconomy.Products[i].Type, PlayerEconomy.Products[i].CurrentCapacity));
+                        stackable.Add(Ware.GetWare(PlayerEconomy.Products[i].Type, PlayerEconomy.Products[i].CurrentCapacity));
                     // Иначе, суммируем текущую вместимость
                     else
                         find.SetCurrentCapacity(find.CurrentCapacity + PlayerEconomy.Products[i].CurrentCapacity);
@@ -271,7 +271,7 @@ public static class Player
         SetBaggage();
 
         // Все стакаемые предметы делим по процентам
-        foreach (Ware ware in unstackable)
+        foreach (Ware ware in stackable)
         {
             // Высчитываем количество
             int amount = Mathf.RoundToInt((ware.CurrentCapacity * heritagePercentage) / 100f);
@@ -323,10 +323,10 @@ public static class Player
     public static void SetTurns()
     {
         // Стартовые ходы
-        int wS = Global.PlayerManager.DefaultMaxTurns;
+        int defaultTurns = Global.PlayerManager.DefaultMaxTurns;
 
         // Ходы героя
-        TurnsMax = Mathf.CeilToInt(((int)wS + (Longivity / 10f * wS)) * UnityEngine.Random.Range(0.8f, 1.2f));
+        TurnsMax = Mathf.CeilToInt((defaultTurns + Longivity / 10f * defaultTurns) * UnityEngine.Random.Range(0.8f, 1.2f));
 
         TurnsLeft = TurnsMax; // Вычислить остаток ходов
     }

@@ -466,7 +466,7 @@ public class TradeUI : MonoBehaviour
 
             // The panel is shifted left by half of the combined width of the main and perks panels
             // plus a 5 gap, and up by half of its height, so it sits to the side of the wife.
-            wifeViewRect.position = Camera.main.WorldToScreenPoint(rectPos) + new Vector3(0f, 0f, 0f) - new Vector3(wifeViewBackground.rectTransform.sizeDelta.x + wifeViewPerksBackground.rectTransform.sizeDelta.x + 5f, -wifeViewBackground.rectTransform.sizeDelta.y, 0f) / 2f;
+            wifeViewRect.position = Camera.main.WorldToScreenPoint(rectPos) - new Vector3(wifeViewBackground.rectTransform.sizeDelta.x + wifeViewPerksBackground.rectTransform.sizeDelta.x + 5f, -wifeViewBackground.rectTransform.sizeDelta.y, 0f) / 2f;
         }
         else
         {
@@ -733,7 +733,7 @@ public class TradeUI : MonoBehaviour
             GameObject wifeInst = Instantiate(Global.DB.FemaleCharacterPrefabs[(int)currentSettlement.Wives[i].Avatar], quarterObjectUI.transform);
             // The wives are centred on the anchor. For a count of n, the offsets run from -(n-1)/2
             // to +(n-1)/2 intervals, so 3 wives sit at -1, 0 and +1.
-            wifeInst.transform.localPosition += wifeSpawnAnchor + wifeSpawnInterval * i - (float)currentSettlement.Wives.Count / 2f * wifeSpawnInterval + wifeSpawnInterval * 0.5f;
+            wifeInst.transform.localPosition += wifeSpawnAnchor + wifeSpawnInterval * i - currentSettlement.Wives.Count / 2f * wifeSpawnInterval + wifeSpawnInterval * 0.5f;
 
             wifeInst.GetComponent<WifeInfo>().Setup(currentSettlement.Wives[i]);
             wifeInst.GetComponentInChildren<ColorReplacerManager>().SetSkin(currentSettlement.Wives[i].Skins);
@@ -865,7 +865,7 @@ public class TradeUI : MonoBehaviour
             {
                 // Each visible trade bag holds two inventory slots, so the count is rounded up: an
                 // inventory of 7 shows 4 bags and one of 0 shows none.
-                if (Mathf.CeilToInt((float)sellEconomy.InventoryAmount / 2f) > i)
+                if (Mathf.CeilToInt(sellEconomy.InventoryAmount / 2f) > i)
                 {
                     tradeBgs[i].gameObject.SetActive(true);
                 }

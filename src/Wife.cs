@@ -83,11 +83,11 @@ public class WifeRequirement
                 // Требования к наличию черты
                 case WifeRequirementType.HasPerk:
 
-                    int b = Global.RND.Next(0, 2);
-                    int index = b == 1 ? (int)goodPerks[Global.RND.Next(0, goodPerks.Length)] : (int)badPerks[Global.RND.Next(0, badPerks.Length)];
+                    int good = Global.RND.Next(0, 2);
+                    int index = good == 1 ? (int)goodPerks[Global.RND.Next(0, goodPerks.Length)] : (int)badPerks[Global.RND.Next(0, badPerks.Length)];
                     // Amount2 records whether the trait is good (1) or bad (0); CheckRequirement
                     // and TranslateRequirements read it that way.
-                    return new WifeRequirement(type, index, b, 0, "");
+                    return new WifeRequirement(type, index, good, 0, "");
                 
                 // Требования к наличию уровня черты
                 case WifeRequirementType.HasPerkLevel:
@@ -98,14 +98,14 @@ public class WifeRequirement
                 // Требования к репутации
                 case WifeRequirementType.Reputated:
 
-                    Array rt = Enum.GetValues (typeof(Factions));
-                    Factions faction = (Factions)rt.GetValue(Global.RND.Next(rt.Length));
-                    int rm = Global.RND.Next(-15, 15) * wifeLevel;
-                    int cond = Global.RND.Next(0, 2);
+                    Array factions = Enum.GetValues (typeof(Factions));
+                    Factions faction = (Factions)factions.GetValue(Global.RND.Next(factions.Length));
+                    int reputation = Global.RND.Next(-15, 15) * wifeLevel;
+                    int atLeast = Global.RND.Next(0, 2);
                     
                     // Amount3 of 1 means reputation must be at least Amount2; any other value
                     // means at most Amount2.
-                    return new WifeRequirement(type, (int)faction, rm, cond, "");
+                    return new WifeRequirement(type, (int)faction, reputation, atLeast, "");
             }
 
         return null;
@@ -126,8 +126,8 @@ public class Wife
     {
         Name = Global.GenerateFemaleName();
 
-        Array rt = Enum.GetValues(typeof(FemaleAvatar));
-        Avatar = (FemaleAvatar)rt.GetValue(Global.RND.Next(rt.Length));
+        Array avatars = Enum.GetValues(typeof(FemaleAvatar));
+        Avatar = (FemaleAvatar)avatars.GetValue(Global.RND.Next(avatars.Length));
 
         // Weighted pool of 13 entries: level 1 is 7/13, level 2 is 3/13, level 3 is 2/13, level 4
         // is 1/13.
@@ -140,7 +140,7 @@ public class Wife
         Perks = GenerateGenetics(perksCount, WifeLevel, false);
 
         // Генерация влечений
-        int count = Global.RND.Next(Mathf.FloorToInt((float)WifeLevel / 3), (WifeLevel + 1));
+        int count = Global.RND.Next(Mathf.FloorToInt(WifeLevel / 3f), (WifeLevel + 1));
         WifeRequirements = new List<WifeRequirement>();
 
         for (int i = 0; i < count; i++)
@@ -301,7 +301,7 @@ public class Wife
 
                     // Both the good/bad flag and the index must match, because good and bad traits
                     // reuse the same index values.
-                    if (perk.IsGoodPerk == (requirement.Amount2 == 1 ? true : false) && perk.PerkIndex == requirement.Amount1)
+                    if (perk.IsGoodPerk == (requirement.Amount2 == 1) && perk.PerkIndex == requirement.Amount1)
                         return true;
                 }
 
@@ -351,7 +351,7 @@ public class Wife
                 unique = true;
 
                 // Выбираем тип 50/50
-                isGoodPerk = Global.RND.Next(0, 2) == 1 ? true : false;
+                isGoodPerk = Global.RND.Next(0, 2) == 1;
                 // Levels run from 1 to wifeLevel + 1 inclusive.
                 currentLevel = Global.RND.Next(1, wifeLevel + 2);
 
@@ -388,7 +388,7 @@ public class Wife
             if (loopProtect < 100)
             {
                 // Устанавливаем скрыта ли черта
-                bool isHidden = allRevealed ? false : (Global.RND.Next(0, 10) == 0 ? true : false);
+                bool isHidden = allRevealed ? false : Global.RND.Next(0, 10) == 0;
 
                 perks.Add(new MerchantPerk(isGoodPerk, currentPerk, isHidden, currentLevel));
             }
@@ -433,7 +433,7 @@ public class Wife
             case WifeRequirementType.HasPerk:
 
                 // The trait is built unhidden so the requirement text always shows its name.
-                MerchantPerk mPerk = new MerchantPerk(WifeRequirements[i].Amount2 == 1 ? true : false, WifeRequirements[i].Amount1, false, 0);
+                MerchantPerk mPerk = new MerchantPerk(WifeRequirements[i].Amount2 == 1, WifeRequirements[i].Amount1, false, 0);
 
                 finalText += "Обязан обладать чертой " + mPerk.TranslatePerk(false);
                 break;

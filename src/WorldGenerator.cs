@@ -125,8 +125,7 @@ public class WorldGenerator : MonoBehaviour
                 bool isWater;
                 TileType type;
                 GameObject prefab = GetPrefab(noise, medLevel, out isWater, out type);
-                Vector2Int vector2Int = new Vector2Int(x, y);
-                Global.WorldObjectGrid[vector2Int.x, vector2Int.y] = new WorldPoint(new Vector3(vector2Int.x, 0, vector2Int.y), prefab, isWater, type, medLevel, noise, -1);
+                Global.WorldObjectGrid[x, y] = new WorldPoint(new Vector3(x, 0, y), prefab, isWater, type, medLevel, noise, -1);
                 // Pathfinder weights start from terrain and are overwritten later by forest,
                 // settlement and road weights for the same cell.
                 Global.PathfinderGrid[x, y] = GetPathfinderWeightValues(type, noise, medLevel);
@@ -229,13 +228,13 @@ public class WorldGenerator : MonoBehaviour
     }
     private bool PlaceSettlementLayout(Settlement settlement, SettlementTypeBase typeBase, int x, int y)
     {
-        bool vector = false;
+        bool fits = false;
         switch (settlement.SettlementLayout)
         {
             case SettlementLayout.Square:
                 if (CheckSurface(new Vector2Int(x, y), typeBase.SpawnBiomes, typeBase.CheckEarthCorners))
                 {
-                    vector = true;
+                    fits = true;
                 }
                 break;
             case SettlementLayout.Circle:
@@ -244,14 +243,14 @@ public class WorldGenerator : MonoBehaviour
                 {
                     if (CheckSurface(new Vector2Int(x, y), typeBase.SpawnBiomes, typeBase.CheckEarthCorners))
                     {
-                        vector = true;
+                        fits = true;
                     }
                 }
                 break;
         }
         // Even valid cells become districts only with a SettlementDistrictChance percent
         // probability. For example, a chance of 40 accepts Next(0,100) values 0..39.
-        if (vector && Global.RND.Next(0, 100) < settlement.SettlementDistrictChance)
+        if (fits && Global.RND.Next(0, 100) < settlement.SettlementDistrictChance)
         {
             return true;
         }
@@ -263,15 +262,15 @@ public class WorldGenerator : MonoBehaviour
     private void PlaceRoads()
     {
         GraphConnector graphConnector = new GraphConnector(Global.PathfinderGrid);
-        List<Vector2Int> vector2Ints = new List<Vector2Int>();
-        List<List<Vector2Int>> list;
+        List<Vector2Int> positions = new List<Vector2Int>();
+        List<List<Vector2Int>> paths;
         foreach (var item in Global.Settlements)
         {
-            vector2Ints.Add(item.Position);
+            positions.Add(item.Position);
         }
-        list = graphConnector.ConnectGraphPoints(vector2Ints);
-        GlobalThreader.Threader.SetupLoadingBar(list.Count, "Прокладка дорог");
-        foreach (var item in list)
+        paths = graphConnector.ConnectGraphPoints(positions);
+        GlobalThreader.Threader.SetupLoadingBar(paths.Count, "Прокладка дорог");
+        foreach (var item in paths)
         {
             for (int i = 0; i < item.Count; i++)
             {
