@@ -1,6 +1,3 @@
-/// <summary>
-/// Values run 0 to 17 in declaration order across the wrapped lines.
-/// </summary>
 public enum AudioType {
 	Click, Steps, Trade, Error, EnterSettlement, LeaveSettlement,
 	Kiss, EncounterArrive, LoanTake, PerkShow, Birth, Heritage,

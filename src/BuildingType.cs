@@ -1,6 +1,3 @@
-/// <summary>
-/// House is 0, the default value for an unset BuildingType.
-/// </summary>
 public enum BuildingType
 {
     House,

@@ -1,6 +1,3 @@
-/// <summary>
-/// Member names match FemaleAvatar and MaleAvatar, but values are separate types.
-/// </summary>
 public enum ChildAvatar
 {
     Peasant,

@@ -1,9 +1,5 @@
 public enum EncounterCheckType
 {
-    /// <summary>
-    /// Continue is 0, the default for an unset EncounterCheckType, so unset fields read as
-    /// Continue.
-    /// </summary>
     Continue,
     MoneyCheck,
     DefianceCheck,

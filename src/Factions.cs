@@ -1,6 +1,3 @@
-/// <summary>
-/// Humans is 0, so an unset Factions field reads as Humans.
-/// </summary>
 public enum Factions
 {
     Humans,

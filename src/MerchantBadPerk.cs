@@ -1,6 +1,3 @@
-/// <summary>
-/// Weak lacks a trailing comma; appending a member needs one added.
-/// </summary>
 public enum MerchantBadPerk {
 	BadMerchant,
 	Shortlived,

@@ -1,6 +1,3 @@
-/// <summary>
-/// Despite the file name, this declares MerchantGoodPerk; values count from zero.
-/// </summary>
 public enum MerchantGoodPerk {
 	GoodMerchant,
 	InventoryManager,

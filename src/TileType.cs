@@ -1,6 +1,3 @@
-/// <summary>
-/// The trailing comma is allowed; appending keeps existing numeric values stable.
-/// </summary>
 public enum TileType
 {
     Earth,

@@ -3,9 +3,6 @@ public enum WifeRequirementType
     HasMoney,
     Longlived,
     Reputated,
-    /// <summary>
-    /// The blank line does not affect numbering; Wareload directly follows Payload.
-    /// </summary>
     Payload,
 
     Wareload,

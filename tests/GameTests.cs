@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job of the game, played through the scene with the player's commands.
+/// What the player does in the game, played through the scene with the player's commands.
 /// </summary>
 public class GameTests
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on: prices, the mansion city, loan payments, encounter checks and
+/// The rules that the game rests on: prices, the mansion city, loan payments, encounter checks and
 /// effects, and the endings.
 /// </summary>
 public class RulesTests
